@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SetGUIscore : MonoBehaviour {
+
+	public UILabel scoreLabel;
+	void Update(){
+		scoreLabel.text = GetScoreFromPlayMaker.currentScoreBuild;
+	}
+	
+}
