@@ -157,7 +157,7 @@ public class PurchaseManager : MonoBehaviour, OuyaSDK.IPauseListener, OuyaSDK.IR
 		}
 		if (!unlocked) {
 			if (timeLeft > 0) {
-				string minutes = string.Format ("{0:0}:{1:00}", Mathf.Floor (timeLeft / 60), timeLeft % 60);
+				string minutes = string.Format ("{0:0}:{1:00}", Mathf.Floor (timeLeft / 60), Mathf.Floor (timeLeft % 60));
 				timer.text = minutes;
 			}else{
 				timer.text = "00:00";
