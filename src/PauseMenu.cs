@@ -7,7 +7,7 @@ public class PauseMenu : MonoBehaviour, OuyaSDK.IMenuButtonUpListener {
 	public GameObject health;
 	public PlayMakerFSM healthManager;
 	public static bool muted = false;
-	private bool paused;
+	public static bool paused;
 	public UILabel soundLabel;
 	private int selected = 1;
 	public GameObject resume;

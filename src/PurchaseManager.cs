@@ -70,7 +70,7 @@ public class PurchaseManager : MonoBehaviour, OuyaSDK.IPauseListener, OuyaSDK.IR
 	}
 	public void OuyaOnResume ()
 	{
-		Time.timeScale = 1;
+		Time.timeScale = PauseMenu.paused ? 0 : 1;
 	}
 
 

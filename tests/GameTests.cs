@@ -32,7 +32,7 @@ public class GameTests {
 		_ = server;
 		PlayerPrefs.file = prefs;
 		PurchaseManager.timeLeft = 1200;
-		PurchaseManager.unlocked = PurchaseManager.purchaseable = StartGame.going = false;
+		PurchaseManager.unlocked = PurchaseManager.purchaseable = StartGame.going = PauseMenu.paused = false;
 		Time.timeScale = 1;
 		var scene = new Scene(false);
 		scene.Run("wait 0");
@@ -129,6 +129,9 @@ public class GameTests {
 			scene.Run("P");
 			string paused = scene.Run("wait 2");
 			Assert.DoesNotContain("Timer: 20:00", paused);
+			Assert.Equal(paused, scene.Run("wait 2"));
+			scene.Run("suspend");
+			scene.Run("resume");
 			Assert.Equal(paused, scene.Run("wait 2"));
 			scene.Run("Return");
 			string suspended = scene.Run("suspend");
